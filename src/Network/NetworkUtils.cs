@@ -49,7 +49,7 @@ public static class NetworkUtils
             Console.WriteLine("Checking internet connection...");
             // Succeeds only when ping exits with 0; the command can take several seconds, which is
             // why overlapping checks are rejected.
-            var result = Talsaro.Shell.Exec.Bash("ping -c 4 8.8.8.8"); // send 4 pings to Google's DNS server
+            var result = Talsaro.Shell.Exec.Bash($"ping -c 4 {Environment.GetEnvironmentVariable("PING_HOST") ?? "8.8.8.8"}"); // send 4 pings to PING_HOST, Google's DNS server when unset
             if (result.exitCode == 0)
             {
                 Console.WriteLine("Internet connection is available!");
