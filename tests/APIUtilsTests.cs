@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using Talsaro.API;
 using static Talsaro.API.APIUtils;
@@ -44,6 +45,21 @@ public class APIUtilsTests
     public async Task GetProvisioningStatus(int status, string body, ProvisioningStatus expected)
     {
         Assert.Equal(expected, await Serve("/status", status, body, APIUtils.GetProvisioningStatus));
+    }
+
+    // Polling must not leave a connection open after each call.
+    [Fact]
+    public async Task GetProvisioningStatusClosesItsConnection()
+    {
+        using TcpListener listener = new (IPAddress.Loopback, 3030);
+        listener.Start();
+        Task<ProvisioningStatus> call = APIUtils.GetProvisioningStatus();
+        using Socket socket = await listener.AcceptSocketAsync();
+        byte[] buffer = new byte[4096];
+        await socket.ReceiveAsync(buffer);
+        await socket.SendAsync("HTTP/1.1 200 OK\r\nContent-Length: 6\r\n\r\n\"done\""u8.ToArray());
+        Assert.Equal(ProvisioningStatus.Done, await call);
+        Assert.Equal(0, await socket.ReceiveAsync(buffer).WaitAsync(TimeSpan.FromSeconds(5)));
     }
 
     [Theory]

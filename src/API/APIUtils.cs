@@ -38,8 +38,8 @@ public static class APIUtils
     {
         try
         {
-            HttpClient httpClient = new ();
-            HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/code");
+            using HttpClient httpClient = new ();
+            using HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/code");
             if (response.IsSuccessStatusCode)
             {
                 string responseBody = await response.Content.ReadAsStringAsync();
@@ -73,8 +73,8 @@ public static class APIUtils
     {
         try
         {
-            HttpClient httpClient = new ();
-            HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/status");
+            using HttpClient httpClient = new ();
+            using HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/status");
             // The body is read before the status check, so a failing call still consumes it.
             string responseBody = await response.Content.ReadAsStringAsync();
             if (response.IsSuccessStatusCode)
@@ -110,8 +110,8 @@ public static class APIUtils
     {
         try
         {
-            HttpClient httpClient = new ();
-            HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/name");
+            using HttpClient httpClient = new ();
+            using HttpResponseMessage response = await httpClient.GetAsync("http://localhost:3030/name");
             if (response.IsSuccessStatusCode)
             {
                 string responseBody = await response.Content.ReadAsStringAsync();
